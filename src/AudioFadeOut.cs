@@ -1,0 +1,50 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Fades an AudioSource out and back in. The first volume FadeOut sees is stored once and used from
+/// then on as the target level for every fade-in.
+/// </summary>
+public static class AudioFadeOut
+{
+    private static float tmpVolum = -1f;
+
+    public static IEnumerator FadeOut(AudioSource audioSource, float FadeTime)
+    {
+        float startVolume = audioSource.volume;
+        // -1 means no volume stored yet; once set, it never changes.
+        if (tmpVolum == -1f)
+        {
+            tmpVolum = startVolume;
+        }
+
+        while (audioSource.volume > 0)
+        {
+            audioSource.volume -= startVolume * Time.deltaTime / FadeTime;
+            yield return null;
+        }
+
+        // Volume is put back to its starting level after the loop ends; a caller that stops the
+        // coroutine early skips this.
+        audioSource.volume = startVolume;
+    }
+
+    public static IEnumerator FadeIn(AudioSource audioSource, float FadeTime)
+    {
+        audioSource.volume = 0f;
+        audioSource.Play();
+
+        while (audioSource.volume < tmpVolum)
+        {
+            // The step is a fixed 0.1 per second of FadeTime, not scaled by the target; with a
+            // target of 1 and FadeTime 0.5, the fade-in takes about 5 s.
+            audioSource.volume += 0.1f * Time.deltaTime / FadeTime;
+            yield return null;
+        }
+
+        audioSource.volume = tmpVolum;
+        // Switches the dance radio collider back on, so this coroutine is tied to
+        // DanceUIController.Instance.
+        DanceUIController.Instance.radio.GetComponent<BoxCollider2D>().enabled = true;
+    }
+}
