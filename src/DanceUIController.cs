@@ -1,4 +1,4 @@
-using Bini.Utils;
+using Beldero.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -49,12 +49,12 @@ public class DanceUIController : MonoBehaviour
     public GameObject home;
     private RandomNotRepeat rndm;
 
-    public Andrew_Buttons_Anim control;
+    public Caltavel_Buttons_Anim control;
 
     public static DanceUIController Instance;
 
     public Color[] colorsRadio;
-    internal Andrew_Info currAndrew_infoPers;
+    internal Caltavel_Info currAndrew_infoPers;
 
     #region адишки
     /// <summary>
@@ -71,9 +71,9 @@ public class DanceUIController : MonoBehaviour
             SceneManager.LoadScene((int)GameScenes.Andrew);
             // The start screen's background clip is reloaded from Resources by name after the
             // scene switch.
-            Andrew_StartScrn.Instance.bckg.clip = Resources.Load<AudioClip>("Sounds/" + Andrew_StartScrn.Instance.bckgInfo.soundName); ;
-            Andrew_StartScrn.Instance.bckg.Play();
-            Andrew_StartScrn.Instance.InitSound();
+            Caltavel_StartScrn.Instance.bckg.clip = Resources.Load<AudioClip>("Sounds/" + Caltavel_StartScrn.Instance.bckgInfo.soundName); ;
+            Caltavel_StartScrn.Instance.bckg.Play();
+            Caltavel_StartScrn.Instance.InitSound();
         }));
     }
     #endregion

@@ -1,4 +1,4 @@
-using Bini.Utils;
+using Beldero.Utils;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Bini.Utils;
+using Beldero.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -40,7 +40,7 @@ public class DrawingUIController : MonoBehaviourSingleton<DrawingUIController>
     private GameObject _prevColorSegment = null;
     internal bool isClickPrevDrawStep;
     internal bool isClickHomeButt;
-    Andrew_SuperCamera superAndrewScript;
+    Caltavel_SuperCamera superAndrewScript;
     RandomNotRepeat rndm;
 
     AudioSource _audioFon;
@@ -226,7 +226,7 @@ public class DrawingUIController : MonoBehaviourSingleton<DrawingUIController>
             _audioFon.Stop();
             _audioFon.clip = _mainSound;
             _audioFon.Play();
-            Andrew_StartScrn.Instance.InitSound();
+            Caltavel_StartScrn.Instance.InitSound();
         }));
     }
     
@@ -350,7 +350,7 @@ public class DrawingUIController : MonoBehaviourSingleton<DrawingUIController>
         _audioFon.Stop();
         _audioFon.clip = drawingSound;
         _audioFon.Play();
-        superAndrewScript = Camera.main.GetComponent<Andrew_SuperCamera>();
+        superAndrewScript = Camera.main.GetComponent<Caltavel_SuperCamera>();
         // The range is 0..Count-1, which matches the indices of forRandomSelect.
         rndm = new RandomNotRepeat(0, forRandomSelect.Count - 1);
     }

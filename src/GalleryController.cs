@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FullInspector;
 using Beldero.Utils;
-using RENNOVIA.Services.CrossPromotion;
+using MTK.Services.CrossPromotion;
 using UnityEngine;
 
 public class GalleryController : BaseBehavior {
@@ -293,7 +293,7 @@ public class GalleryController : BaseBehavior {
 	#region  инициализация плейтов
 	private void InitPlates() {
 
-		List<RENNOVIA.Services.CrossPromotion.PromoIconCopy> iconCtrls = GlobalSingletonBehaviour<RENNOVIA.Services.CrossPromotion.CrossManager>.instance.GetIconCopiesForCurrentLanguage();
+		List<MTK.Services.CrossPromotion.PromoIconCopy> iconCtrls = GlobalSingletonBehaviour<MTK.Services.CrossPromotion.CrossManager>.instance.GetIconCopiesForCurrentLanguage();
 		CheckCountAds(iconCtrls);
 		CheckPosAdsErrors(iconCtrls);
 
@@ -436,7 +436,7 @@ public class GalleryController : BaseBehavior {
 	/// </summary>
 	private void ReInitPlates() {
 
-		List<RENNOVIA.Services.CrossPromotion.PromoIconCopy> iconCtrls = GlobalSingletonBehaviour<RENNOVIA.Services.CrossPromotion.CrossManager>.instance.GetIconCopiesForCurrentLanguage();
+		List<MTK.Services.CrossPromotion.PromoIconCopy> iconCtrls = GlobalSingletonBehaviour<MTK.Services.CrossPromotion.CrossManager>.instance.GetIconCopiesForCurrentLanguage();
 		CheckCountAds(iconCtrls);
 		CheckPosAdsErrors(iconCtrls);
 
@@ -838,7 +838,7 @@ public class GalleryController : BaseBehavior {
 	/// Trims saved promo positions to the number of icons available for the current language; with
 	/// no icons every position is dropped.
 	/// </summary>
-	void CheckCountAds(List<RENNOVIA.Services.CrossPromotion.PromoIconCopy> iconCtrls){
+	void CheckCountAds(List<MTK.Services.CrossPromotion.PromoIconCopy> iconCtrls){
 		if(posADS.Count != iconCtrls.Count && iconCtrls.Count != 0){
 			posADS.RemoveRange(iconCtrls.Count, posADS.Count - iconCtrls.Count);
 		}else if(posADS.Count != iconCtrls.Count && iconCtrls.Count == 0){
@@ -850,7 +850,7 @@ public class GalleryController : BaseBehavior {
 	/// Repeats until a pass removes nothing, since removing inside the for loop shifts later
 	/// entries past i and can skip them.
 	/// </summary>
-	void CheckPosAdsErrors(List<RENNOVIA.Services.CrossPromotion.PromoIconCopy> iconCtrls){
+	void CheckPosAdsErrors(List<MTK.Services.CrossPromotion.PromoIconCopy> iconCtrls){
 		int countItems = 0;
 		int onostalas = -1;
 		bool cycleControll = true;
@@ -906,8 +906,8 @@ public class GalleryController : BaseBehavior {
 	/// are gone first.
 	/// </summary>
 	private void OnAppLanguageChanged(LanguageChangedEventArgs args) {
-		GlobalSingletonBehaviour<RENNOVIA.Services.CrossPromotion.CrossManager>.instance.RemoveAllActiveIcons();
-		GlobalSingletonBehaviour<RENNOVIA.Services.CrossPromotion.CrossManager>.instance.ChangedLanguage();
+		GlobalSingletonBehaviour<MTK.Services.CrossPromotion.CrossManager>.instance.RemoveAllActiveIcons();
+		GlobalSingletonBehaviour<MTK.Services.CrossPromotion.CrossManager>.instance.ChangedLanguage();
 
 		if(_allInstPlateWithCrossPromo.Count > 0){
 			RemoveCrossItem();
@@ -926,7 +926,7 @@ public class GalleryController : BaseBehavior {
 
 	void RemoveCrossItem(){
 		for(int i = 0; i < _allInstPlateWithCrossPromo.Count; i++){
-			_allInstPlateWithCrossPromo[i].GetComponentInChildren<RENNOVIA.Services.CrossPromotion.PromoIconCopy>().DestroyThisCopy();
+			_allInstPlateWithCrossPromo[i].GetComponentInChildren<MTK.Services.CrossPromotion.PromoIconCopy>().DestroyThisCopy();
 		}
 	}
 
@@ -1078,10 +1078,10 @@ public class GalleryController : BaseBehavior {
 	/// Puts the next unused promo icon on this plate; after all icons are used, the plate gets
 	/// nothing.
 	/// </summary>
-	void SetCrossPromotion(string plateName, GameObject plate, List<RENNOVIA.Services.CrossPromotion.PromoIconCopy> icons) {
+	void SetCrossPromotion(string plateName, GameObject plate, List<MTK.Services.CrossPromotion.PromoIconCopy> icons) {
 		if(_numIcon < icons.Count){
-			icons[_numIcon].GetComponentInChildren<RENNOVIA.Services.CrossPromotion.OpenUIViewPromo>().widgetSettings.asyncTouch = true;
-			icons[_numIcon].GetComponentInChildren<RENNOVIA.Services.CrossPromotion.OpenUIViewPromo>().widgetSettings.asyncFrameRunTouch = 0;
+			icons[_numIcon].GetComponentInChildren<MTK.Services.CrossPromotion.OpenUIViewPromo>().widgetSettings.asyncTouch = true;
+			icons[_numIcon].GetComponentInChildren<MTK.Services.CrossPromotion.OpenUIViewPromo>().widgetSettings.asyncFrameRunTouch = 0;
 
 			icons[_numIcon].SetParent(
 				plate.FindChild("Unit").FindChild("Body").FindChild("IN_Body").transform,

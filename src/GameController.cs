@@ -1059,7 +1059,7 @@ public partial class GameController : MonoBehaviourSingleton<GameController>
                     SampleAnimation(_clickedPlate.CharacterClone.GetComponent<GalleryItemController>().objectForPlay.GetComponent<Animation>(),
                                     _clickedPlate.CharacterClone.GetComponent<GalleryItemController>().animationInGallery.name);
 
-                    playingScene.GetComponentInChildren<DanceUIController>().currCaltavel_infoPers = _clickedPlate.CharacterOriginal.GetComponentInChildren<Caltavel_Info>();
+                    playingScene.GetComponentInChildren<DanceUIController>(true).currAndrew_infoPers = _clickedPlate.CharacterOriginal.GetComponentInChildren<Caltavel_Info>();
 
                     // The clone starts moving 0.2 s after the tap, together with the plate's open
                     // animation.
