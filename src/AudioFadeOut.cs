@@ -36,9 +36,8 @@ public static class AudioFadeOut
 
         while (audioSource.volume < tmpVolum)
         {
-            // The step is a fixed 0.1 per second of FadeTime, not scaled by the target; with a
-            // target of 1 and FadeTime 0.5, the fade-in takes about 5 s.
-            audioSource.volume += 0.1f * Time.deltaTime / FadeTime;
+            // Scaled by the target level, like FadeOut, so the fade-in takes FadeTime.
+            audioSource.volume += tmpVolum * Time.deltaTime / FadeTime;
             yield return null;
         }
 

@@ -91,13 +91,13 @@ public class DanceMechanism : MonoBehaviour
         // The "* 10 % 10 >= 5" check looks at the first decimal of the beat count; when it is 5 or
         // more, one is subtracted to offset Convert.ToInt32 rounding up, so 3.7 beats gives 3, not
         // 4.
-        if (audioFon.time / _lenghtTact * 10 % 10 != 0 && audioFon.time / _lenghtTact * 10 % 10 >= 5)
+        if (_insteadAudioFonTime / _lenghtTact * 10 % 10 != 0 && _insteadAudioFonTime / _lenghtTact * 10 % 10 >= 5)
         {
-            _factCountTact = Convert.ToInt32((audioFon.time) / _lenghtTact - 1);
+            _factCountTact = Convert.ToInt32((_insteadAudioFonTime) / _lenghtTact - 1);
         }
         else
         {
-            _factCountTact = Convert.ToInt32((audioFon.time) / _lenghtTact);
+            _factCountTact = Convert.ToInt32((_insteadAudioFonTime) / _lenghtTact);
         }
         Debug.Log("factCountTact = " + _factCountTact);
     }

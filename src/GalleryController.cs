@@ -1369,9 +1369,8 @@ public class GalleryController : BaseBehavior {
 			yield break;
 		}
 
-		// Integer Random.Range excludes the upper bound, so the last visible character is never
-		// chosen.
-		int rIndex = UnityEngine.Random.Range(0, _goForRandAnim.Count - 1);
+		// Integer Random.Range excludes the upper bound, so every visible character can be chosen.
+		int rIndex = UnityEngine.Random.Range(0, _goForRandAnim.Count);
 
 		if(!_goForRandAnim[rIndex].objectForPlay){
 			yield break;

@@ -155,8 +155,7 @@ public partial class GameController : MonoBehaviourSingleton<GameController>
     }
 
     /// <summary>
-    /// The scales are multiplied into a local copy only; nothing is assigned back to the child
-    /// transforms.
+    /// Multiplies the child's scale by the gallery scale.
     /// </summary>
     void SetBottomPanel(GameObject parent, string childName, Vector3 coefScale)
     {
@@ -166,6 +165,7 @@ public partial class GameController : MonoBehaviourSingleton<GameController>
         temp.Set(newScale.x * coefScale.x, 
                  parent.FindChild(childName).transform.localScale.y * coefScale.y,
                  parent.FindChild(childName).transform.localScale.z * coefScale.z);          
+        parent.FindChild(childName).transform.localScale = temp;
     }
 
     /// <summary>
@@ -862,8 +862,8 @@ public partial class GameController : MonoBehaviourSingleton<GameController>
         }
 
         if (PlayerPrefs.GetInt("isFirstZapusk") == 1) {
-            // Minutes is the minute part of the span, 0 to 59, not the total minutes.
-            if ((date - periodAmount).Minutes <= 60) {
+            // The first hour is told by total minutes, then by total hours.
+            if ((date - periodAmount).TotalMinutes <= 60) {
                 if ((date - periodAmount).Minutes <= 10) {
                     timeGroup = "0-10 Minutes";
                 } else if ((date - periodAmount).Minutes <= 30) {
@@ -872,9 +872,9 @@ public partial class GameController : MonoBehaviourSingleton<GameController>
                     timeGroup = "30-60 Minutes";
                 }
                 
-            } else if ((date - periodAmount).Hours <= 2) {
+            } else if ((date - periodAmount).TotalHours <= 2) {
                 timeGroup = "1-2 Hours";
-            } else if ((date - periodAmount).Hours <= 4) {
+            } else if ((date - periodAmount).TotalHours <= 4) {
                 timeGroup = "2-4 Hours";
             }
             
