@@ -209,7 +209,7 @@ public static class SceneBuilder
         Add<MeshRenderer>(top);
         var bubbles = Obj("Bubbles", unit);
         Anim(bubbles, ("anim-Bubbles", 2f));
-        for (int i = 0; i < 3; i++) Tint(Obj("Bubble_" + i, bubbles), Color.white);
+        for (int i = 0; i < 3; i++) Tint(Obj("Bubble_" + i, bubbles), color);
         Add<GalleryPlateController>(plate, p =>
         {
             p.playGameObj = plate;
@@ -231,11 +231,13 @@ public static class SceneBuilder
         Rect(scrollView, 1080, 1920);
         var content = Obj("Content", scrollView, rect: true);
         Rect(content, 1080, 1920);
-        var scroll = Add<ScrollRectMT>(scrollView, s => s.content = (RectTransform)content.transform);
+        // Off until the gallery has revealed its plates.
+        var scroll = Add<ScrollRectMT>(scrollView, s => { s.content = (RectTransform)content.transform; s.enabled = false; });
 
         var first = BuildPlate("PB_0", content, -250, 600, true, plateColors[0]);
         var templates = new List<GameObject>();
-        string[] kinds = { "PM", "PS", "PB", "PM", "PS", "PB" };
+        // Twelve templates, as the scene has: a pass reaches its tenth plate, which schedules the first pick of visible characters.
+        string[] kinds = Enumerable.Range(0, 12).Select(i => new[] { "PS", "PM", "PB" }[i % 3]).ToArray();
         for (int i = 0; i < kinds.Length; i++)
             templates.Add(BuildPlate(kinds[i] + "_t" + i, prefabs, i % 2 == 0 ? 250 : -250, 350 - 300 * i, false, plateColors[(i + 1) % plateColors.Length]));
 
@@ -259,14 +261,15 @@ public static class SceneBuilder
             Add<OpenUIViewPromo>(button);
         }
 
-        var pagination = Obj("Pagination", galleryGo, 480, 0, -20);
+        // The page buttons sit at the right edge (x 511.5 after the gallery places them), clear of the plates.
+        var pagination = Obj("Pagination", galleryGo, 580, 0, -20);
         var pageTemplates = new List<GameObject>();
         for (int i = 0; i < 4; i++)
         {
             var btn = Obj("Page_" + (i + 1), prefabs, 0, -80 * i, 0, rect: true);
             Rect(btn, 60, 60);
             Box(btn, 60, 60);
-            var on = Obj("On", btn);
+            var on = Obj("On", btn, active: false);
             var off = Obj("Off", btn);
             Add<PaginationButton>(btn, p => { p.onState = on; p.offState = off; });
             pageTemplates.Add(btn);

@@ -45,7 +45,8 @@ public class RateViewCloseButton : ButtonWidget
 {
     protected override void DoTouch()
     {
-        Destroy(transform.root.gameObject);
+        // The view is the button's parent; it may sit under UIContainer, which stays.
+        Destroy(transform.parent.gameObject);
         Messenger.Broadcast("Rate_App_Close");
     }
 }
