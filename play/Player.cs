@@ -62,11 +62,11 @@ public static class Player
         if (anim != null && anim.isPlaying) line += " playing=" + anim.Playing;
         var audio = go.GetComponentInChildren<AudioSource>(true);
         if (audio != null && audio.isPlaying) line += string.Format(inv, " audio={0}@{1:0.00} volume={2:0.00}", audio.clip.name, audio.time, audio.volume);
-        if (go.transform.childCount > 0) line += " children=" + Tree(go.transform, 3);
+        if (go.transform.childCount > 0) line += " children=" + Tree(go.transform, 4);
         return line;
     }
 
-    /// <summary>The names below the transform, three levels deep; "(off)" marks an inactive one.</summary>
+    /// <summary>The names below the transform, four levels deep; "(off)" marks an inactive one.</summary>
     static string Tree(Transform t, int depth) => "[" + string.Join(", ", t.Cast<Transform>().Select(c =>
         c.name + (c.gameObject.activeSelf ? "" : "(off)") + (depth > 1 && c.childCount > 0 ? Tree(c, depth - 1) : ""))) + "]";
 
