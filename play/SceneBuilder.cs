@@ -409,6 +409,7 @@ public static class SceneBuilder
         Add<DanceButton>(radio, b => b.btnType = DanceButtonType.radio);
         var dot = Obj("dot", radio, -60, 0);
         Anim(dot, ("Dot_out", 0.25f), ("Dot_in", 0.25f));
+        Add<MelodyButton>(radio, m => m.dot = dot);
         Tint(Obj("radio_body", radio), Color.white);
 
         DanceButtonType[] types = { DanceButtonType.B_1N, DanceButtonType.B_2N, DanceButtonType.B_3N, DanceButtonType.B_5N, DanceButtonType.B_6N, DanceButtonType.B_7N };

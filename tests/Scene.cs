@@ -10,10 +10,13 @@ using Xunit;
 public static class Scene
 {
     /// <summary>Builds the scene (with the saved prefs the setup gives) and runs it for the given seconds.</summary>
+    static string data;
+
     public static string Start(float seconds = 4, Action savedPrefs = null)
     {
         Engine.Echo = false;
-        string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        if (data != null) Directory.Delete(data, true);
+        data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(data);
         Screen.width = 1080;
         Screen.height = 1920;
