@@ -275,12 +275,10 @@ public class Caltavel_StartScrn : MonoBehaviour
 
     void RestPose(Animation anim, string clipName)
     {
-        if (!anim)
-            return;
-        anim[clipName].time = 0;
-        anim[clipName].enabled = true;
-        anim.Sample();
-        anim[clipName].enabled = false;
+        if (anim)
+        {
+            GameController.Instance.SampleAnimation(anim, clipName);
+        }
     }
 
     /// <summary>

@@ -21,11 +21,7 @@ public class GalleryPlateController : MonoBehaviour
 	/// </summary>
 	public void SampleAnimation(string clipName)
 	{
-		Animation anim = gameObject.FindChild("Bubbles").GetComponent<Animation>();
-		anim[clipName].time = 0;
-		anim[clipName].enabled = true;
-		anim.Sample();
-		anim[clipName].enabled = false;
+		GameController.Instance.SampleAnimation(gameObject.FindChild("Bubbles").GetComponent<Animation>(), clipName);
 	}
 
 	public void PlayBubbles()
