@@ -227,19 +227,20 @@ public static class SceneBuilder
         var view = Obj("GalleryView", canvas, rect: true);
         Rect(view, 1080, 1920);
         var galleryGo = Obj("Gallery", view);
-        var scrollView = Obj("ScrollView", galleryGo, rect: true);
-        Rect(scrollView, 1080, 1920);
+        // As a scroll view lays it out: the view's origin at the gallery's top edge, the content hangs from its top and grows down.
+        var scrollView = Obj("ScrollView", galleryGo, 0, 960, rect: true);
+        Rect(scrollView, 1080, 1920).pivot = new Vector2(0.5f, 1);
         var content = Obj("Content", scrollView, rect: true);
-        Rect(content, 1080, 1920);
+        Rect(content, 1080, 800).pivot = new Vector2(0.5f, 1);
         // Off until the gallery has revealed its plates.
         var scroll = Add<ScrollRectMT>(scrollView, s => { s.content = (RectTransform)content.transform; s.enabled = false; });
 
-        var first = BuildPlate("PB_0", content, -250, 600, true, plateColors[0]);
+        var first = BuildPlate("PB_0", content, -250, -450, true, plateColors[0]);
         var templates = new List<GameObject>();
         // Twelve templates, as the scene has: a pass reaches its tenth plate, which schedules the first pick of visible characters.
         string[] kinds = Enumerable.Range(0, 12).Select(i => new[] { "PS", "PM", "PB" }[i % 3]).ToArray();
         for (int i = 0; i < kinds.Length; i++)
-            templates.Add(BuildPlate(kinds[i] + "_t" + i, prefabs, i % 2 == 0 ? 250 : -250, 350 - 300 * i, false, plateColors[(i + 1) % plateColors.Length]));
+            templates.Add(BuildPlate(kinds[i] + "_t" + i, prefabs, i % 2 == 0 ? 250 : -250, -700 - 300 * i, false, plateColors[(i + 1) % plateColors.Length]));
 
         var lockGo = Obj("lock", prefabs, active: false);
         Anim(lockGo, ("animLock", 0.5f));

@@ -47,12 +47,17 @@ public class GalleryTests
         Assert.False(PageOn(1));
         Assert.Contains(Caltavel_StartScrn.Instance.randPersesAnim, a => a.GetComponentInParent<GalleryItemController>().name == "LOSHADKA");
 
+        Player.Tap("Page_2");
+        Engine.Run(2);
+        // The last page ends the content 100 units above the bottom of the screen.
+        Assert.InRange(Scene.Find("PM_11").transform.position.y - 250, -960 + 50, -960 + 200);
+
         Player.Tap("Page_1");
         Assert.False(Scene.Get<ScrollRectMT>("ScrollView").enabled);
         Engine.Run(2);
         Assert.True(PageOn(1));
         Assert.False(PageOn(2));
-        Assert.InRange(ContentY, -1080, -1020);
+        Assert.InRange(ContentY, -30, 30);
         Assert.True(Scene.Get<ScrollRectMT>("ScrollView").enabled);
         Assert.False(Scene.Logged("CountPers"));
         Scene.NoErrors();
