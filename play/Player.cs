@@ -79,11 +79,18 @@ public static class Player
         Screen.height = height;
     }
 
-    /// <summary>Runs one input command; returns what it shows, or null.</summary>
+    /// <summary>Runs one input command; returns what it shows, why it can't be carried out, or null.</summary>
     public static string Command(string line)
     {
         string[] p = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (p.Length == 0) return null;
+        try { return Run(p, line); }
+        catch (IndexOutOfRangeException) { return line + ": missing argument"; }
+        catch (Exception e) when (e is ArgumentException || e is FormatException || e is OverflowException) { return line + ": " + e.Message; }
+    }
+
+    static string Run(string[] p, string line)
+    {
         switch (p[0])
         {
             case "tap": Tap(p[1]); return null;
