@@ -232,8 +232,7 @@ public class AppSettings : BaseScriptableObject<FullSerializerSerializer> {
 	public class AppInformation
 	{
 		/// <summary>
-		/// Cached string form of the edition. It is not cleared when _activeAppType changes, so
-		/// activeAppTypeStr keeps the first value it computed.
+		/// Cached string form of the edition; cleared when the edition changes.
 		/// </summary>
 		private string _activeAppTypeStr;
 
@@ -280,6 +279,7 @@ public class AppSettings : BaseScriptableObject<FullSerializerSerializer> {
 			private set {
 				MageAppType oldType = _activeAppType;
 				_activeAppType = value;
+				_activeAppTypeStr = null;
 			}
 		}
 

@@ -24,8 +24,9 @@ public static class AudioFadeOut
             yield return null;
         }
 
-        // Volume is put back to its starting level after the loop ends; a caller that stops the
-        // coroutine early skips this.
+        // Once silent the source is stopped and its volume put back to the starting level; a
+        // caller that stops the coroutine early skips this.
+        audioSource.Stop();
         audioSource.volume = startVolume;
     }
 

@@ -214,9 +214,9 @@ public class DanceUIController : MonoBehaviour
                 break;
             
             case DanceButtonType.home:
-                // The home collider is switched off ten seconds later, so taps after that are
-                // ignored.
-                StartCoroutine(MgCoroutineHelper.WaitThenCallback(10, HomeOff));
+                // The home collider is switched off at once, so further taps are ignored while
+                // the fade and the scene load run.
+                HomeOff();
                 if(MonoBehaviourSingleton<GameController>.Instance.CheckShowRate())
                 {
                     MonoBehaviourSingleton<GameController>.Instance.ShowRate();

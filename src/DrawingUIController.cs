@@ -281,9 +281,9 @@ public class DrawingUIController : MonoBehaviourSingleton<DrawingUIController>
                 PrevDrawStep();
                 break;
             case ButtonType.home:
-                // The home collider is switched off ten seconds later, so taps after that are
-                // ignored.
-                StartCoroutine(MgCoroutineHelper.WaitThenCallback(10, HomeOff));
+                // The home collider is switched off at once, so further taps are ignored while
+                // the fade and the scene load run.
+                HomeOff();
                 if (MonoBehaviourSingleton<GameController>.Instance.CheckShowRate())
                 {
                     MonoBehaviourSingleton<GameController>.Instance.ShowRate();

@@ -785,7 +785,7 @@ public class GalleryController : BaseBehavior {
 			if(currListPlate[0].transform.localPosition.y < curClickObj.transform.localPosition.y){
 				currListPlate.Clear();
 				for(int i = 0; i < countOfPlateOnSreen; i++){
-					currListPlate.Add(_allInstPlate[currNumOfClickObj]);
+					currListPlate.Add(_allInstPlate[currNumOfClickObj+i]);
 				}
 			}else if(currListPlate[currListPlate.Count - 1].transform.localPosition.y > curClickObj.transform.localPosition.y){
 				currListPlate.Clear();
@@ -839,7 +839,7 @@ public class GalleryController : BaseBehavior {
 	/// no icons every position is dropped.
 	/// </summary>
 	void CheckCountAds(List<MTK.Services.CrossPromotion.PromoIconCopy> iconCtrls){
-		if(posADS.Count != iconCtrls.Count && iconCtrls.Count != 0){
+		if(posADS.Count > iconCtrls.Count && iconCtrls.Count != 0){
 			posADS.RemoveRange(iconCtrls.Count, posADS.Count - iconCtrls.Count);
 		}else if(posADS.Count != iconCtrls.Count && iconCtrls.Count == 0){
 			posADS.RemoveRange(iconCtrls.Count, posADS.Count - iconCtrls.Count);
@@ -979,7 +979,7 @@ public class GalleryController : BaseBehavior {
 	/// plate, with its lock, until none is left to move.
 	/// </summary>
 	void MoveCharacter(){
-		GameObject tmpGo = new GameObject();
+		GameObject tmpGo = null;
 		int numPlateForPers = 0;
 		int numPlateForMovePlate = 0;
 		int numOrignalPers = -1;
@@ -1054,7 +1054,7 @@ public class GalleryController : BaseBehavior {
 	}
 
 	void DeleteEmptyPlate(){
-		GameObject tmpGo = new GameObject();
+		GameObject tmpGo = null;
 		int indexFirstEmptyPlate = -1;
 		for (int i = 0; i < _allInstPlate.Count; i++)
 		{
@@ -1384,14 +1384,16 @@ public class GalleryController : BaseBehavior {
 		Anim.PlayWithSound(_goForRandAnim[rIndex].objectForPlay, _goForRandAnim[rIndex].animationInGallery.name, 1, false, WrapMode.Default, 1, null, true);
 		AnimBasic tmpAnim = Anim.PlayWithSound(_goForRandAnim[rIndex].gameObject.transform.parent.gameObject, "anim-Unit", 1, false, WrapMode.Default, 1, null, true);
 
-		// When the unit animation ends, the bubbles are reset and restarted.
+		// When the unit animation ends, the bubbles are reset and restarted on the same character,
+		// even if the visible list has been rebuilt meanwhile.
+		GalleryItemController animItem = _goForRandAnim[rIndex];
 		StartCoroutine(MgCoroutineHelper.WaitThenCallback(tmpAnim.length, () => {
-			_goForRandAnim[rIndex]
+			animItem
 				.gameObject.transform
 					.parent.gameObject.transform
 						.parent.GetComponent<GalleryPlateController>().SampleAnimation("anim-Bubbles");
 
-			_goForRandAnim[rIndex]
+			animItem
 				.gameObject.transform
 					.parent.gameObject.transform
 						.parent.GetComponent<GalleryPlateController>().PlayBubbles();

@@ -256,8 +256,8 @@ public partial class GameController : MonoBehaviourSingleton<GameController>
             if (_clickedPlate.CharacterOriginal.transform.localPosition.x < 0)
             {
                 _clickedPlate.CharacterOriginal.transform.Translate(new Vector3(3000,
-                    _clickedPlate.CharacterOriginal.transform.position.y,
-                    _clickedPlate.CharacterOriginal.transform.position.z), Space.World);
+                    0,
+                    0), Space.World);
                 
             }
 
@@ -391,7 +391,7 @@ public partial class GameController : MonoBehaviourSingleton<GameController>
             // The step is the frame time, so each frame covers roughly deltaTime of the remaining
             // distance. At 60 fps that is about 1/60 of the gap, which gives an ease-out that
             // slows near the end.
-            curPos = Vector2.Lerp(curPos, endPos, Time.deltaTime);
+            curPos = Vector3.Lerp(curPos, endPos, Time.deltaTime);
             
             persTransform.localPosition = new Vector3(curPos.x,
                                                       curPos.y,

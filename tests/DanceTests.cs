@@ -30,6 +30,8 @@ public class DanceTests
     public void DanceOpensAfterTheFadeWithTheCharacterInPlace()
     {
         ChooseDog();
+        // The original waits off screen, left of the centre, at its own height and depth.
+        Scene.Find("DOG").transform.localPosition = new Vector3(-3000, 40, -5);
         Player.Tap("dance");
         Engine.Run(1.4f);
         Assert.False(Scene.Find("PlayingScene").activeSelf);
@@ -49,7 +51,8 @@ public class DanceTests
 
         Engine.Run(5);
         Assert.InRange(Scene.Find("DOG").transform.localPosition.x, 60f, 61f);
-        Assert.Equal(0f, Scene.Find("DOG").transform.localPosition.y);
+        Assert.Equal(40f, Scene.Find("DOG").transform.localPosition.y);
+        Assert.Equal(-5f, Scene.Find("DOG").transform.localPosition.z);
         Scene.NoErrors();
     }
 
@@ -149,8 +152,11 @@ public class DanceTests
 
             Music.volume = 0.2f;
             host.StartCoroutine(AudioFadeOut.FadeOut(Music, 1f));
-            Engine.Run(1.1f);
+            Engine.Run(0.5f);
+            int frames = 0;
+            do Engine.Step(); while (Music.volume < 0.19f && frames++ < 90);
             Assert.Equal(0.2f, Music.volume, 3);
+            Assert.False(Music.isPlaying);
 
             host.StartCoroutine(AudioFadeOut.FadeIn(Music, 1f));
             Engine.Run(0.5f);

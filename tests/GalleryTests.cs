@@ -147,6 +147,17 @@ public class GalleryTests
     }
 
     [Fact]
+    public void G5_MoreIconsThanSavedPositionsStillBuildTheGallery()
+    {
+        Scene.Start(0, () => PlayerPrefs.SetString("PromoPosition", "3"));
+        Object.Instantiate(Scene.Find("PromoApp_1"), Scene.Find("PromoIcons").transform).name = "PromoApp_2";
+        Engine.Run(4);
+        Assert.NotNull(Scene.Find("PM_2/Unit/Body/IN_Body/PromoApp_1"));
+        Assert.NotNull(Scene.Find("PB_12/Unit/EZHIK"));
+        Scene.NoErrors();
+    }
+
+    [Fact]
     public void G6_AViewBlocksTheGalleryUntilClosed_ALockTapDoesNotPick()
     {
         Scene.Start(4, () => PlayerPrefs.SetString("PromoPosition", "3"));
