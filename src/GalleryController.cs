@@ -692,7 +692,7 @@ public class GalleryController : BaseBehavior {
 		currNumOfClickObj = DetectNumClickObj(clickObj);
 
 		currListPlateOnScreen = CheckCurrListPlate(currListPlateOnScreen, currNumOfClickObj);
-		currListPlateOnScreen = SecondСheckCurrListPlate(currListPlateOnScreen, clickObj, currNumOfClickObj);
+		currListPlateOnScreen = SecondCheckCurrListPlate(currListPlateOnScreen, clickObj, currNumOfClickObj);
 
 		numOfClickObjInCurrListPlate = NumClickObjInCurrListPlate(currListPlateOnScreen, clickObj);
 
@@ -771,7 +771,7 @@ public class GalleryController : BaseBehavior {
 	/// If the clicked plate lies outside the visible list, the list is rebuilt around it, above or
 	/// below according to its y position.
 	/// </summary>
-	List<GameObject> SecondСheckCurrListPlate(List<GameObject> currListPlate, GameObject curClickObj, int currNumOfClickObj){
+	List<GameObject> SecondCheckCurrListPlate(List<GameObject> currListPlate, GameObject curClickObj, int currNumOfClickObj){
 		bool isExistObj = false;
 
 		for(int i = 0; i < currListPlate.Count; i++){
@@ -852,11 +852,11 @@ public class GalleryController : BaseBehavior {
 	/// </summary>
 	void CheckPosAdsErrors(List<MTK.Services.CrossPromotion.PromoIconCopy> iconCtrls){
 		int countItems = 0;
-		int onostalas = -1;
+		int countBeforePass = -1;
 		bool cycleControll = true;
 		while(cycleControll){
 			countItems = posADS.Count + _allCharacters.Count;
-			onostalas = posADS.Count;
+			countBeforePass = posADS.Count;
 			for(int i = 0; i < posADS.Count; i++){
 				if(posADS[i] > countItems || posADS[i] < 0){
 					posADS.Remove(posADS[i]);
@@ -865,7 +865,7 @@ public class GalleryController : BaseBehavior {
 					iconCtrls.RemoveAt(iconCtrls.Count-1);
 				}
 			}
-			if(onostalas == posADS.Count){
+			if(countBeforePass == posADS.Count){
 				cycleControll = false;
 			}
 		}
