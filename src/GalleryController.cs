@@ -252,7 +252,7 @@ public class GalleryController : BaseBehavior {
             if(tmpNum == _instPagBtn.Count-1){
 				newContentPos = new Vector3 (
 					_anchorObjects[tmpNum].transform.localPosition.x, (
-						_scrollViewContentHeight - ((float)base.gameObject.transform.parent.GetComponent<RectTransform>().rect.height) + 100
+						_scrollViewContentHeight - base.gameObject.transform.parent.GetComponent<RectTransform>().rect.height + 100
 					) * (-1), _anchorObjects[tmpNum].transform.localPosition.z);
 			}else{
 				// Anchors on the left half are offset by half their height plus 200, those on the
@@ -524,10 +524,10 @@ public class GalleryController : BaseBehavior {
 			// The fourth body child keeps its shape type: unifyMesh plates get unify copies, all
 			// others get the small_to_Small pair.
 			if(tmpMeshFilter == unifyMesh){
-				instCircle.transform.GetChild(0).GetChild(0).GetChild(3).GetChild(0).GetComponent<MeshRenderer>().sharedMaterial = (Material)Instantiate(unifyMat);
+				instCircle.transform.GetChild(0).GetChild(0).GetChild(3).GetChild(0).GetComponent<MeshRenderer>().sharedMaterial = Instantiate(unifyMat);
 				instCircle.transform.GetChild(0).GetChild(0).GetChild(3).GetChild(0).GetComponent<MeshFilter>().sharedMesh = Instantiate(unifyMesh);
 			}else{
-				instCircle.transform.GetChild(0).GetChild(0).GetChild(3).GetChild(0).GetComponent<MeshRenderer>().sharedMaterial = (Material)Instantiate(small_to_SmallMat);
+				instCircle.transform.GetChild(0).GetChild(0).GetChild(3).GetChild(0).GetComponent<MeshRenderer>().sharedMaterial = Instantiate(small_to_SmallMat);
 				instCircle.transform.GetChild(0).GetChild(0).GetChild(3).GetChild(0).GetComponent<MeshFilter>().sharedMesh = Instantiate(small_to_SmallMesh);
 			}
 			#endregion

@@ -607,7 +607,7 @@ public partial class GameController : MonoBehaviourSingleton<GameController>
 
         GameObject UIContainer = GameObject.Find("UIContainer");
 
-        var temp = Instantiate(Rate_App_Menu) as GameObject;
+        var temp = Instantiate(Rate_App_Menu);
         
         // Rate type 3 never places the instantiated menu under the UI container and goes straight
         // to the success path.
