@@ -71,8 +71,8 @@ public class ChooseUIController : MonoBehaviour
             GameController.Instance.moveCharachter = false;
             GameController.Instance._isMoveCloneObj = true;
             GameController.Instance.first = false;
-            // Plays the plate's close animation at speed 1.4; the returned value is not used.
-            AnimBasic pets = Anim.PlayWithSound(
+            // Plays the plate's close animation at speed 1.4.
+            Anim.PlayWithSound(
                 currentPlateController.playGameObj,
                 currentPlateController.closeGameAnimation.name, 1.4f);
         }));

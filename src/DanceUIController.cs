@@ -64,14 +64,13 @@ public class DanceUIController : MonoBehaviour
     {
         // The scene load waits one second so the fade started here can finish first.
         Fading.instance.BeginFade(1);
-        float k = 1.0f;
-        StartCoroutine(MgCoroutineHelper.WaitThenCallback(k, delegate ()
+        StartCoroutine(MgCoroutineHelper.WaitThenCallback(1.0f, delegate ()
         {
             Resources.UnloadUnusedAssets();
             SceneManager.LoadScene((int)GameScenes.Andrew);
             // The start screen's background clip is reloaded from Resources by name after the
             // scene switch.
-            Caltavel_StartScrn.Instance.bckg.clip = Resources.Load<AudioClip>("Sounds/" + Caltavel_StartScrn.Instance.bckgInfo.soundName); ;
+            Caltavel_StartScrn.Instance.bckg.clip = Resources.Load<AudioClip>("Sounds/" + Caltavel_StartScrn.Instance.bckgInfo.soundName);
             Caltavel_StartScrn.Instance.bckg.Play();
             Caltavel_StartScrn.Instance.InitSound();
         }));

@@ -645,7 +645,7 @@ public class GalleryController : BaseBehavior {
 				_allInstPlate[numPlate].GetComponent<GalleryPlateController>().playGameObj.SetActive(true);
 
 				if(MgUnityExtension.FindChild(_allInstPlate[numPlate], "_lock")){
-					AnimBasic an = Anim.PlayWithSound(MgUnityExtension.FindChild(_allInstPlate[numPlate], "_lock"), "animLock", 1, false, WrapMode.Default, 1, null, true);
+					Anim.PlayWithSound(MgUnityExtension.FindChild(_allInstPlate[numPlate], "_lock"), "animLock", 1, false, WrapMode.Default, 1, null, true);
 				}
 
 				_allInstPlate[numPlate].GetComponent<GalleryPlateController>().PlayBubbles();
@@ -1054,7 +1054,6 @@ public class GalleryController : BaseBehavior {
 	}
 
 	void DeleteEmptyPlate(){
-		GameObject tmpGo = null;
 		int indexFirstEmptyPlate = -1;
 		for (int i = 0; i < _allInstPlate.Count; i++)
 		{
@@ -1062,8 +1061,7 @@ public class GalleryController : BaseBehavior {
 			{
 				indexFirstEmptyPlate = indexFirstEmptyPlate >= 0 ? indexFirstEmptyPlate : i;
 				_scrollViewContentHeight -= _allInstPlate[i].GetComponent<RectTransform>().rect.height * 0.59f;
-				tmpGo = _allInstPlate[i];
-				Destroy(tmpGo);
+				Destroy(_allInstPlate[i]);
 			}
 		}
 

@@ -77,7 +77,6 @@ public partial class GameController : MonoBehaviourSingleton<GameController>
         // For an orthographic size of 5 and aspect 1.5, the view is 10 units high and 15 wide.
         var height = uiCamera.orthographicSize;
         var width = uiCamera.aspect;
-        var pixelH = uiCamera.pixelHeight;
         
         uiCameraHeight = 2 * height;
         uiCameraWidth = height * width * 2;
@@ -1031,9 +1030,8 @@ public partial class GameController : MonoBehaviourSingleton<GameController>
                     _clickedPlate = res.GetComponent<GalleryPlateController>();
 
                     GalleryController.Instance.CatchPlateOnScreen(res.gameObject, _clickedPlate.CharacterOriginal.name);
-                    string name = "CountPers";
                     Analytics.CustomEvent(
-                        name,
+                        "CountPers",
                         new Dictionary<string, object> {
                             {_clickedPlate.CharacterOriginal.name, "Picked"}
                         });
