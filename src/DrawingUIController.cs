@@ -220,9 +220,9 @@ public class DrawingUIController : MonoBehaviourSingleton<DrawingUIController>
         StartCoroutine(MgCoroutineHelper.WaitThenCallback(1f, delegate ()
         {
             Resources.UnloadUnusedAssets();
-            // Loads scene 2 one second after the fade starts, then switches the background source
-            // back to the clip saved in Start.
-            SceneManager.LoadScene(2);
+            // Loads the start scene one second after the fade starts, then switches the background
+            // source back to the clip saved in Start.
+            SceneManager.LoadScene((int)GameScenes.Andrew);
             _audioFon.Stop();
             _audioFon.clip = _mainSound;
             _audioFon.Play();
