@@ -17,7 +17,7 @@ public class ChooseTests
     static Animation AnimOf(string name) => Scene.Get<Animation>(name);
 
     [Fact]
-    public void C1_ShownWithButtonsBubblesAndAlternatingHints()
+    public void ShownWithButtonsBubblesAndAlternatingHints()
     {
         ChooseDog();
         foreach (var b in new[] { "dance", "drawing", "back_button" })
@@ -39,7 +39,7 @@ public class ChooseTests
     }
 
     [Fact]
-    public void C2_BackReturnsTheCloneAndFreesTheGallery()
+    public void BackReturnsTheCloneAndFreesTheGallery()
     {
         ChooseDog();
         Engine.Run(1);
@@ -65,7 +65,7 @@ public class ChooseTests
     }
 
     [Fact]
-    public void C3_DrawingButtonOpensTheDrawingScreen()
+    public void DrawingButtonOpensTheDrawingScreen()
     {
         ChooseDog();
         Player.Tap("drawing");
@@ -77,7 +77,7 @@ public class ChooseTests
     }
 
     [Fact]
-    public void C4_DanceButtonFadesShrinksBigCharactersAndOpensTheDance()
+    public void DanceButtonFadesShrinksBigCharactersAndOpensTheDance()
     {
         ChooseDog();
         Player.Tap("dance");
@@ -91,7 +91,7 @@ public class ChooseTests
     }
 
     [Fact]
-    public void C5_TappingTheCharacterPlaysItsGalleryAnimation()
+    public void TappingTheCharacterPlaysItsGalleryAnimation()
     {
         ChooseDog();
         Player.Tap("PS_1/Unit/DOG");

@@ -28,7 +28,7 @@ public class DrawingTests
     }
 
     [Fact]
-    public void D1_DrawingScreenOpensAfterTheFadeAndTurnsTheScenarioOnLater()
+    public void DrawingScreenOpensAfterTheFadeAndTurnsTheScenarioOnLater()
     {
         Scene.Start();
         Scene.Find("CanvasGalleryScene").transform.localScale = new Vector3(0.8f, 0.8f, 1);
@@ -54,7 +54,7 @@ public class DrawingTests
     }
 
     [Fact]
-    public void D1_SmallScreenFlagFollowsRatioAndSize()
+    public void SmallScreenFlagFollowsRatioAndSize()
     {
         try
         {
@@ -66,7 +66,7 @@ public class DrawingTests
     }
 
     [Fact]
-    public void D2_ColourButtonSetsTheMarkerAndSwapsTheSelection()
+    public void ColourButtonSetsTheMarkerAndSwapsTheSelection()
     {
         OpenDrawing();
         Player.Tap("Eraser");
@@ -85,7 +85,7 @@ public class DrawingTests
     }
 
     [Fact]
-    public void D2_InRandomModeTheColourInUseDoesNothingButAnotherLeavesRandomMode()
+    public void InRandomModeTheColourInUseDoesNothingButAnotherLeavesRandomMode()
     {
         OpenDrawing();
         Player.Tap("random");
@@ -104,7 +104,7 @@ public class DrawingTests
     }
 
     [Fact]
-    public void D3_RandomPicksAnotherColourAndMarksItOnTheRandomButton()
+    public void RandomPicksAnotherColourAndMarksItOnTheRandomButton()
     {
         OpenDrawing();
         Transform active = Scene.Find("random/Active").transform;
@@ -131,7 +131,7 @@ public class DrawingTests
     }
 
     [Fact]
-    public void D4_EraserClearsTheSelectionsAndErases()
+    public void EraserClearsTheSelectionsAndErases()
     {
         OpenDrawing();
         Player.Tap("colors/red");
@@ -152,7 +152,7 @@ public class DrawingTests
     }
 
     [Fact]
-    public void D5_ArrowsStepOnlyWhenPossibleAndNotInTransition()
+    public void ArrowsStepOnlyWhenPossibleAndNotInTransition()
     {
         OpenDrawing();
         Assert.False(On("next"));
@@ -178,7 +178,7 @@ public class DrawingTests
     }
 
     [Fact]
-    public void D6_CheatFinishesEveryLivingShapeWithoutDelays()
+    public void CheatFinishesEveryLivingShapeWithoutDelays()
     {
         OpenDrawing();
         Player.Tap("cheat");
@@ -189,7 +189,7 @@ public class DrawingTests
     }
 
     [Fact]
-    public void D7_EndOfDrawingPlaysTheActThenTheDanceStartsAtOnce()
+    public void EndOfDrawingPlaysTheActThenTheDanceStartsAtOnce()
     {
         string data = Scene.Start();
         Scene.Pick("PS_1");

@@ -9,7 +9,7 @@ public class GalleryTests
     static bool PageOn(int n) => Scene.Find("Pagination").transform.GetChild(n - 1).Find("On").gameObject.activeSelf;
 
     [Fact]
-    public void G1_GalleryBuildsPlatesCharactersLocksAndPages()
+    public void GalleryBuildsPlatesCharactersLocksAndPages()
     {
         Scene.Start(0.3f);
         Assert.False(Scene.Find("PM_11").activeSelf);
@@ -38,7 +38,7 @@ public class GalleryTests
     }
 
     [Fact]
-    public void G2_PageButtonsScrollAndDraggingMarksThePage()
+    public void PageButtonsScrollAndDraggingMarksThePage()
     {
         Scene.Start();
         Player.Drag("PM_5", 0, 1200);
@@ -64,7 +64,7 @@ public class GalleryTests
     }
 
     [Fact]
-    public void G3_IdleAnimationEveryFewSecondsUntilStopped()
+    public void IdleAnimationEveryFewSecondsUntilStopped()
     {
         Scene.Start();
         GalleryController.Instance.StartGalleryCoroutine();
@@ -85,7 +85,7 @@ public class GalleryTests
     }
 
     [Fact]
-    public void G4_MainScreenDanceOnTheBeatPausesWhilePicked()
+    public void MainScreenDanceOnTheBeatPausesWhilePicked()
     {
         Scene.Start(2.5f);
         var anims = Caltavel_StartScrn.Instance.persesAnim;
@@ -107,7 +107,7 @@ public class GalleryTests
     }
 
     [Fact]
-    public void G5_PromoIconsSwipeAndLanguageChange()
+    public void PromoIconsSwipeAndLanguageChange()
     {
         Scene.Start(4, () => PlayerPrefs.SetString("PromoPosition", "3,6"));
         Assert.NotNull(Scene.Find("PM_2/Unit/Body/IN_Body/PromoApp_1"));
@@ -137,7 +137,7 @@ public class GalleryTests
     }
 
     [Fact]
-    public void G5_PromoPositionsOutOfRangeAreDropped()
+    public void PromoPositionsOutOfRangeAreDropped()
     {
         Scene.Start(4, () => PlayerPrefs.SetString("PromoPosition", "2,40"));
         Assert.NotNull(Scene.Find("PS_1/Unit/Body/IN_Body/PromoApp_1"));
@@ -147,7 +147,7 @@ public class GalleryTests
     }
 
     [Fact]
-    public void G5_MoreIconsThanSavedPositionsStillBuildTheGallery()
+    public void MoreIconsThanSavedPositionsStillBuildTheGallery()
     {
         Scene.Start(0, () => PlayerPrefs.SetString("PromoPosition", "3"));
         Object.Instantiate(Scene.Find("PromoApp_1"), Scene.Find("PromoIcons").transform).name = "PromoApp_2";
@@ -158,7 +158,7 @@ public class GalleryTests
     }
 
     [Fact]
-    public void G6_AViewBlocksTheGalleryUntilClosed_ALockTapDoesNotPick()
+    public void AViewBlocksTheGalleryUntilClosed_ALockTapDoesNotPick()
     {
         Scene.Start(4, () => PlayerPrefs.SetString("PromoPosition", "3"));
         Player.Tap("PM_2");
@@ -181,7 +181,7 @@ public class GalleryTests
     }
 
     [Fact]
-    public void G7_TapAPlateFliesTheCloneToTheDrawingScreen_ADragDoesNot()
+    public void TapAPlateFliesTheCloneToTheDrawingScreen_ADragDoesNot()
     {
         Scene.Start();
         Player.Drag("PS_1", 0, 100);

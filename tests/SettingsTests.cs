@@ -26,7 +26,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void S1_InstanceIsTheSettingsAssetElseAFreshOne() {
+	public void InstanceIsTheSettingsAssetElseAFreshOne() {
 		Set(typeof(AppSettings), "_instance", null);
 		try
 		{
@@ -43,7 +43,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void S2_EditionIdentity() {
+	public void EditionIdentity() {
 		var info = Info(MageAppType.free, "com.example", "lite");
 		Assert.Equal("dummy", info.productName);
 		info.productName = "Dance Free";
@@ -64,14 +64,14 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void S2_EmptyShortIdGivesWildcardIdentifier() {
+	public void EmptyShortIdGivesWildcardIdentifier() {
 		var info = Info(MageAppType.free, "com.example", "");
 		Assert.Equal("com.example.*", info.bundleIdentifier);
 		Assert.Equal("com.example.*", info.liteVersionAppId);
 	}
 
 	[Fact]
-	public void S2_AppTagIsSetOnce() {
+	public void AppTagIsSetOnce() {
 		var info = new AppSettings.AppInformation();
 		info.UpdateAppTag("");
 		Assert.Null(info.appTag);
@@ -81,7 +81,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void S2_FullVersionIsNotTrackedInPaid() {
+	public void FullVersionIsNotTrackedInPaid() {
 		var info = Info(MageAppType.paid, "com.example", "lite");
 		Set(info, "trackFullVersion", true);
 		Assert.False(info.trackFullVersion);
@@ -91,7 +91,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void S3_LanguagesAndClickSound() {
+	public void LanguagesAndClickSound() {
 		var ui = new AppSettings.UISettings();
 		Assert.Equal(19, ui.supportedLang.Count);
 		Assert.True(ui.supportedLang[MageAppUILang.en]);
@@ -101,7 +101,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void S3_DefaultLangRules() {
+	public void DefaultLangRules() {
 		var ui = new AppSettings.UISettings();
 		Set(ui, "defaultLang", MageAppUILang.ru);
 		Assert.Equal(MageAppUILang.en, ui.defaultLang);
@@ -122,7 +122,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void S4_RemoteSettingsOverrideDelays() {
+	public void RemoteSettingsOverrideDelays() {
 		var promo = new AppSettings.PromoSettings();
 		Assert.Equal(60, promo.loadNewLangDelay);
 		Assert.Equal(120f, promo.unloadUnusedPromoDelay);
@@ -137,7 +137,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void S4_LogFlagsOnlyWithLogMessages() {
+	public void LogFlagsOnlyWithLogMessages() {
 		var promo = new AppSettings.PromoSettings();
 		Set(promo, "_logCP", true);
 		Set(promo, "_logAnalytics", true);
@@ -149,7 +149,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void S5_PushOnlyOffTvAtApi16() {
+	public void PushOnlyOffTvAtApi16() {
 		var pns = new AppSettings.PNSSettings();
 		try
 		{
@@ -166,7 +166,7 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void S5_AppLinksAndInputMT() {
+	public void AppLinksAndInputMT() {
 		Assert.Equal(3, new AppSettings.AppDomainSettings().appLinks.Count);
 		var platform = PrjSettings.instance.activePlatformSettings;
 		try

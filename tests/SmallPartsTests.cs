@@ -6,7 +6,7 @@ using Xunit;
 public class SmallPartsTests
 {
     [Fact]
-    public void O1_TallScreenTurnsOnTheIphoneXLayout()
+    public void TallScreenTurnsOnTheIphoneXLayout()
     {
         string data = Scene.Start();
         Directory.CreateDirectory(data + "/SavedTextures/BelderoMiniDancing/Characters/DOG");
@@ -33,7 +33,7 @@ public class SmallPartsTests
     }
 
     [Fact]
-    public void O2_MelodyButtonMovesItsDotThroughThreePlaces()
+    public void MelodyButtonMovesItsDotThroughThreePlaces()
     {
         Scene.Start(1);
         var radio = new GameObject("melody");
@@ -59,7 +59,7 @@ public class SmallPartsTests
     }
 
     [Fact]
-    public void O3_RandomColorsSpawnsCopiesWithVerticalGradients()
+    public void RandomColorsSpawnsCopiesWithVerticalGradients()
     {
         Scene.Start(0.1f);
         var mesh = new Mesh { vertices = new[] { new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(0, 1, 0), new Vector3(1, 1, 0) } };
